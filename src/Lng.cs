@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using DE.Ralmebex;
+using DE.Oneshell;
 
 namespace SimpleDriveBackup
 {

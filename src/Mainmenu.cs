@@ -8,11 +8,11 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Windows.Forms;
-using DE.Ralmebex;
-using DE.Ralmebex.Collections.Generic;
-using DE.Ralmebex.Diagnostics;
-using DE.Ralmebex.Utilities;
-using DE.Ralmebex.Windows.Forms;
+using DE.Oneshell;
+using DE.Oneshell.Collections.Generic;
+using DE.Oneshell.Diagnostics;
+using DE.Oneshell.Utilities;
+using DE.Oneshell.Windows.Forms;
 using Microsoft.Win32;
 
 namespace SimpleDriveBackup

@@ -43,7 +43,7 @@ namespace SimpleDriveBackup
 
             // The empty unit maps to 0 so lookups for a rule without a unit still succeed.
             Program.UnitConvert.Add("", 0);
-            Program.UnitConvert.Add("Byte", 8);
+            Program.UnitConvert.Add("Byte", 1);
             Program.UnitConvert.Add("KB", 1024);
             Program.UnitConvert.Add("MB", 1024 * 1024);
             Program.UnitConvert.Add("GB", 1024 * 1024 * 1024);
