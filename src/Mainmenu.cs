@@ -841,6 +841,10 @@ namespace SimpleDriveBackup
                 SetText();
                 Config.CreateNew();
             }
+            else
+            {
+                Config.Language = oldLanguage;
+            }
         }
 
         /// <summary>
