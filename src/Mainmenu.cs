@@ -271,7 +271,7 @@ namespace SimpleDriveBackup
             {
                 myDrives.Remove(ident);
                 driveWorker.Remove(ident);
-                Program.diffForms.Remove(ident);
+                Program.diffForms.Remove(GetUUID(ident));
 
                 Controls.RemoveByKey("driveGroupBox_" + ident);
                 MoveDriveGroupBoxes();

@@ -83,6 +83,19 @@ namespace SimpleDriveBackup.Tests
         }
 
         [Fact]
+        public void ARemovedDriveDropsItsScanSoThatTheNextScanIsNew()
+        {
+            Host.Click("e", "driveScan");
+            DiffForm diffForm = Program.diffForms[rule.UUID];
+            Assert.True(Host.Wait(() => diffForm.ready));
+
+            Host.OnUi(() => Program.MainForm.RemoveDriveGroupBoxMethod("e"));
+
+            Assert.False(Program.diffForms.ContainsKey(rule.UUID));
+            Host.OnUi(() => diffForm.Close());
+        }
+
+        [Fact]
         public void TheBackupCopiesNewFilesWithTheirTimesAndASecondBackupCopiesNothing()
         {
             Host.Click("e", "driveBackup");
