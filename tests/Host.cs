@@ -26,6 +26,7 @@ namespace SimpleDriveBackup.Tests
         public static string ConfigAtStart;
         public static string[] MenusAtStart;
         public static string PanelAtStart;
+        private static readonly object starting = new object();
         private static Thread ui;
 
         /// <summary>
@@ -33,7 +34,7 @@ namespace SimpleDriveBackup.Tests
         /// </summary>
         public static void Start()
         {
-            lock (Folder)
+            lock (starting)
             {
                 if (ui == null) StartProgram();
             }
