@@ -63,19 +63,18 @@ namespace SimpleDriveBackup
 			try
 			{
 				XmlSerializer DeSerializeDataCollection = new XmlSerializer(typeof(Config.ConfigSettings));
-				StreamReader DeSerializeStream = File.OpenText(Root.SettingsDirectory.FullName + Path.DirectorySeparatorChar + "Config.xml");
-				Config.ConfigSettings Settings = (Config.ConfigSettings)(DeSerializeDataCollection.Deserialize(DeSerializeStream));
-				DeSerializeStream.Close();
+				Config.ConfigSettings Settings;
+				using (StreamReader DeSerializeStream = File.OpenText(Root.SettingsDirectory.FullName + Path.DirectorySeparatorChar + "Config.xml"))
+					Settings = (Config.ConfigSettings)(DeSerializeDataCollection.Deserialize(DeSerializeStream));
 				
 				StandardBackupDirectory = Settings.StandardBackupDirectory;
 				Language = Settings.Language;
-				// If Config.xml is empty or malformed, the exception is swallowed and Rules stays
-				// null, so AddRule and the lookups then throw.
 				Rules = Settings.Rules;
 			}
 			catch (Exception)
 			{
-
+				// An empty or malformed Config.xml is replaced by the defaults, as a missing one.
+				CreateStandard();
 			}
 		}
 		

@@ -676,7 +676,8 @@ namespace SimpleDriveBackup
         private void DriveBackupStopClick(object sender, EventArgs e)
         {
             string ident = GetIdent(sender);
-            syncMethods[ident].stopSync = true;
+            lock (syncMethods)
+                syncMethods[ident].stopSync = true;
         }
 
         // Starte Backup 
@@ -850,25 +851,35 @@ namespace SimpleDriveBackup
         /// <summary>
         /// Runs on a worker thread. The ident is registered in syncMethods first so the stop button
         /// can reach this run. That Add throws if a previous run's entry was not yet removed.
-        /// GetDiff comes before StartBackup.
+        /// GetDiff comes before StartBackup. An error is kept in wa, because RunWorkerCompleted
+        /// could not read the result after DoWork threw.
         /// </summary>
         private void DriveBackupWorkerDoWork(object sender, DoWorkEventArgs e)
         {
             WorkerArguments wa = (WorkerArguments) e.Argument;
             BackgroundWorker worker = (BackgroundWorker) sender;
 
-            SyncMethods syncMethods = new SyncMethods(wa.ident, wa.uuid);
-            this.syncMethods.Add(wa.ident, syncMethods);
+            try
+            {
+                SyncMethods syncMethods = new SyncMethods(wa.ident, wa.uuid);
+                // Two drives' workers and the UI thread use this dictionary.
+                lock (this.syncMethods)
+                    this.syncMethods.Add(wa.ident, syncMethods);
 
-            syncMethods.worker = worker;
-            syncMethods.wa = wa;
+                syncMethods.worker = worker;
+                syncMethods.wa = wa;
 
-            syncMethods.GetDiff();
-            syncMethods.StartBackup();
+                syncMethods.GetDiff();
+                syncMethods.StartBackup();
 
-            // Keeps the last status on screen for two seconds before RunWorkerCompleted hides the
-            // progress controls.
-            Thread.Sleep(2000);
+                // Keeps the last status on screen for two seconds before RunWorkerCompleted hides the
+                // progress controls.
+                Thread.Sleep(2000);
+            }
+            catch (Exception ex)
+            {
+                wa.error = ex;
+            }
 
             // RunWorkerCompleted takes the panel controls from this result to restore them.
             e.Result = wa;
@@ -893,12 +904,12 @@ namespace SimpleDriveBackup
         /// </summary>
         private void DriveBackupWorkerRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Error != null)
-            {
-                MessageBox.Show(e.Error.Message);
-            }
-
             WorkerArguments wa = (WorkerArguments) e.Result;
+
+            if (wa.error != null)
+            {
+                MessageBox.Show(wa.error.Message);
+            }
 
             // Aktiviere die Buttons
             wa.driveBackupButton.Enabled = true;
@@ -913,13 +924,18 @@ namespace SimpleDriveBackup
             wa.driveDuration.Text = "";
 
             // Removing the entry lets the next DoWork add this ident again.
-            syncMethods.Remove(wa.ident);
+            lock (syncMethods)
+                syncMethods.Remove(wa.ident);
         }
 
         private void ShowAllDrivesBackgroundWorkerDoWork(object sender, DoWorkEventArgs e)
         {
-            alleLAufwerkeToolStripMenuItem.Enabled = false;
-            Program.ShowAll = alleLAufwerkeToolStripMenuItem.Checked;
+            // The menu item belongs to the UI thread.
+            Invoke((MethodInvoker) delegate
+            {
+                alleLAufwerkeToolStripMenuItem.Enabled = false;
+                Program.ShowAll = alleLAufwerkeToolStripMenuItem.Checked;
+            });
             Program.AddLogicalDrives();
         }
 

@@ -246,6 +246,7 @@ namespace SimpleDriveBackup
             this.label1.TabIndex = 19;
             this.label1.Text = "Backupverzeichnis";
             this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.fileSizeMaxUnit.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.fileSizeMaxUnit.FormattingEnabled = true;
             this.fileSizeMaxUnit.Items.AddRange(new object[] {
                     "",
@@ -257,6 +258,7 @@ namespace SimpleDriveBackup
             this.fileSizeMaxUnit.Name = "fileSizeMaxUnit";
             this.fileSizeMaxUnit.Size = new System.Drawing.Size(86, 21);
             this.fileSizeMaxUnit.TabIndex = 18;
+            this.fileSizeMinUnit.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.fileSizeMinUnit.FormattingEnabled = true;
             this.fileSizeMinUnit.Items.AddRange(new object[] {
                     "",
@@ -380,6 +382,7 @@ namespace SimpleDriveBackup
         public string uuid = string.Empty;
         public string status = Lng.GetValue("SyncInitialize");
         public string duration = "";
+        public Exception error;
         public Button driveBackupButton;
         public Button driveBackupStopButton;
         public Button driveScanButton;

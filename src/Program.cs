@@ -158,18 +158,19 @@ namespace SimpleDriveBackup
         {
             string response = null;
             WebRequest request = WebRequest.Create(url);
-            WebResponse responseStream = request.GetResponse();
-            StreamReader reader = new StreamReader(responseStream.GetResponseStream(), Encoding.ASCII);
-
-            StringBuilder builder = new StringBuilder();
-            // Each line is appended with CRLF, so the result always ends in a line break when
-            // anything was read.
-            while (-1 != reader.Peek())
+            using (WebResponse responseStream = request.GetResponse())
+            using (StreamReader reader = new StreamReader(responseStream.GetResponseStream(), Encoding.ASCII))
             {
-                builder.Append(reader.ReadLine());
-                builder.Append("\r\n");
+                StringBuilder builder = new StringBuilder();
+                // Each line is appended with CRLF, so the result always ends in a line break when
+                // anything was read.
+                while (-1 != reader.Peek())
+                {
+                    builder.Append(reader.ReadLine());
+                    builder.Append("\r\n");
+                }
+                response = builder.ToString();
             }
-            response = builder.ToString();
             return response.ToString();
         }
 
@@ -232,9 +233,9 @@ namespace SimpleDriveBackup
                                 }
                             }
                         }
-                        else
+                        if (uuid == string.Empty)
                         {
-                            // A drive without an id file gets one. Guid.ToString gives lowercase
+                            // A drive without a valid id file gets one. Guid.ToString gives lowercase
                             // digits, so the name matches the pattern when the drive comes back.
                             uuid = "{" + System.Guid.NewGuid().ToString() + "}";
                             MyFile.SetContent(logical_drive + uuid, "");

@@ -23,6 +23,7 @@ namespace SimpleDriveBackup
         public List<FileInfo> copyFiles = new List<FileInfo>();
         public bool stopThread;
         public bool stopSync;
+        private bool failed;
         public WorkerArguments wa;
         public System.ComponentModel.BackgroundWorker worker;
 
@@ -217,7 +218,8 @@ namespace SimpleDriveBackup
             }
             catch (Exception e)
             {
-                //do nothing
+                // The drive could not be listed, so the backup must not report itself complete.
+                this.failed = true;
             }
             finally
             {
@@ -270,7 +272,8 @@ namespace SimpleDriveBackup
                 this.wa.status = file.Name;
 
                 // A failed copy only ends the backup if the drive is gone or a stop was requested;
-                // otherwise it goes on with the next file.
+                // otherwise it goes on with the next file. The failed target keeps its own time, so
+                // the next run copies it again, and the backup ends with an error.
                 if (!this.CopyFile(file))
                 {
                     Thread.Sleep(100);
@@ -280,13 +283,15 @@ namespace SimpleDriveBackup
                         this.stopThread = true;
                         return;
                     }
+                    this.failed = true;
+                    continue;
                 }
                 SetTime(file);
             }
 
             // Backupstatus aktualisieren
             this.stopThread = true;
-            this.wa.status = Lng.GetValue("SyncBackupReady");
+            this.wa.status = Lng.GetValue(this.failed ? "RuleError" : "SyncBackupReady");
             this.wa.duration = Lng.GetValue("SyncDurationReady");
             worker.ReportProgress(100, this.wa);
         }
@@ -336,11 +341,17 @@ namespace SimpleDriveBackup
             try
             {
                 FileInfo target_file = this.GetTargetFile(source_file);
+                // SetTime copies a read-only attribute, which would block OpenWrite on a later run.
+                if (target_file.Exists)
+                {
+                    target_file.IsReadOnly = false;
+                }
 
                 FileStream fs_source = source_file.OpenRead();
-                FileStream fs_target = target_file.OpenWrite();
+                FileStream fs_target = null;
                 try
                 {
+                    fs_target = target_file.OpenWrite();
                     // OpenWrite does not truncate, so an older, longer target would keep its tail
                     // without this.
                     fs_target.SetLength(0);
@@ -370,7 +381,10 @@ namespace SimpleDriveBackup
                 finally
                 {
                     fs_source.Close();
-                    fs_target.Close();
+                    if (fs_target != null)
+                    {
+                        fs_target.Close();
+                    }
                 }
             }
             catch (Exception e)

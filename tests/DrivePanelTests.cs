@@ -117,6 +117,39 @@ namespace SimpleDriveBackup.Tests
         }
 
         [Fact]
+        public void AFileThatCannotBeCopiedIsNotReportedAsBackedUp()
+        {
+            // A folder in the backup where the drive now holds a file of that name.
+            Directory.CreateDirectory(rule.Target + "/a.txt");
+
+            Host.Click("e", "driveBackup");
+            string[] ends = { Lng.GetValue("SyncBackupReady"), Lng.GetValue("RuleError") };
+            Assert.True(Host.Wait(() => ends.Contains(Host.OnUi(() => Part("driveStatus").Text))));
+
+            Assert.Equal(Lng.GetValue("RuleError"), Host.OnUi(() => Part("driveStatus").Text));
+            Assert.True(BackupDone());
+            Assert.True(File.Exists(rule.Target + "/docs/sub/c.txt"));
+        }
+
+        [Fact]
+        public void ABackupThatFailsShowsTheErrorAndTheNextBackupRuns()
+        {
+            string target = rule.Target;
+            rule.Target = target + "/missing";
+            Config.UpdateRule(rule);
+
+            Host.Click("e", "driveBackup");
+            Host.CloseMessageBox();
+            Assert.True(BackupDone());
+
+            rule.Target = target;
+            Config.UpdateRule(rule);
+            Host.Click("e", "driveBackup");
+            Assert.True(BackupDone());
+            Assert.True(File.Exists(target + "/a.txt"));
+        }
+
+        [Fact]
         public void AnAutomaticBackupDoesNotStartWhileTheDrivesScanRuns()
         {
             Program.diffForms.Add(rule.UUID, Host.OnUi(() => new DiffForm()));
@@ -172,6 +205,9 @@ namespace SimpleDriveBackup.Tests
             RuleForm ruleForm = Program.ruleForms[rule.UUID];
             Assert.Equal("Stick", Text(ruleForm, "name"));
             Assert.Equal(rule.Target, Text(ruleForm, "targetDirectory"));
+            // A unit can only be picked from the list, not typed.
+            ComboBox minUnit = (ComboBox)ruleForm.Controls.Find("fileSizeMinUnit", true)[0];
+            Assert.Equal("", Host.OnUi(() => { minUnit.Text = "Kilobyte"; return minUnit.Text; }));
 
             Host.OnUi(() =>
             {

@@ -65,5 +65,19 @@ namespace SimpleDriveBackup.Tests
 
             Assert.Null(Host.Panel("/"));
         }
+
+        [Fact]
+        public void APluggedInDriveWhoseBracedFilesHoldNoIdGetsAnIdFileOfItsOwn()
+        {
+            Host.OnUi(() => Program.MainForm.RemoveDriveGroupBoxMethod("/"));
+            string drive = Host.MakeDrive("copied", "{Kopie}");
+
+            Program.LogicalDrivesHandler(null, new LogicalDriveEventArgs(new[] { drive }, "add"));
+
+            string uuid = Host.OnUi(() => Host.Panel("/").Controls["driveUUID_/"].Text);
+            Assert.Matches(@"^\{[a-z0-9]{8}-[a-z0-9]{4}-[a-z0-9]{4}-[a-z0-9]{4}-[a-z0-9]{12}\}$", uuid);
+            Assert.True(File.Exists(drive + uuid));
+            Program.LogicalDrivesHandler(null, new LogicalDriveEventArgs(new[] { drive }, "remove"));
+        }
     }
 }

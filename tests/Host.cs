@@ -90,6 +90,16 @@ namespace SimpleDriveBackup.Tests
             Program.MainForm.Invoke(action);
         }
 
+        /// <summary>
+        /// Waits for the message box that the UI thread shows, closes it and gives its text.
+        /// </summary>
+        public static string CloseMessageBox()
+        {
+            Form box = null;
+            Wait(() => (box = OnUi(() => Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name == "MessageBoxForm"))) != null);
+            return OnUi(() => { box.Close(); return box.Text; });
+        }
+
         public static MenuStrip Menu
         {
             get { return (MenuStrip)Program.MainForm.Controls["menuStrip1"]; }

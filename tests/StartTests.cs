@@ -63,15 +63,18 @@ namespace SimpleDriveBackup.Tests
             Assert.Equal("Datei", Host.OnUi(() => Host.Menu.Items[0].Text));
         }
 
-        [Fact]
-        public void AConfiguredLanguageWithoutFileFallsBackToGerman()
+        [Theory]
+        [InlineData("<?xml version=\"1.0\"?><ConfigSettings><Language>lng_Klingon</Language><Rules /></ConfigSettings>")]
+        [InlineData("<?xml version=\"1.0\"?><ConfigSettings><Language>lng_Eng")]
+        public void ASettingsFileWithoutItsLanguageFileOrBrokenFallsBackToGerman(string config)
         {
             // Lng.Load runs once per application domain, so this start runs in a domain of its own.
             AppDomain domain = AppDomain.CreateDomain("fallback", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
-                domain.DoCallBack(LoadWithMissingLanguage);
-                Assert.Equal("lng_German Datei", domain.GetData("result"));
+                domain.SetData("config", config);
+                domain.DoCallBack(LoadWithConfig);
+                Assert.Equal("lng_German Datei 0", domain.GetData("result"));
             }
             finally
             {
@@ -79,16 +82,16 @@ namespace SimpleDriveBackup.Tests
             }
         }
 
-        private static void LoadWithMissingLanguage()
+        private static void LoadWithConfig()
         {
             DirectoryInfo folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "SimpleDriveBackup.Tests." + Guid.NewGuid().ToString("N")));
-            File.WriteAllText(Path.Combine(folder.FullName, "Config.xml"), "<?xml version=\"1.0\"?><ConfigSettings><Language>lng_Klingon</Language><Rules /></ConfigSettings>");
+            File.WriteAllText(Path.Combine(folder.FullName, "Config.xml"), (string)AppDomain.CurrentDomain.GetData("config"));
             Root.SettingsDirectory = Root.LanguageDirectory = folder;
 
             Config.Load();
             Lng.Load();
 
-            AppDomain.CurrentDomain.SetData("result", Config.Language + " " + Lng.GetValue("MainFile"));
+            AppDomain.CurrentDomain.SetData("result", Config.Language + " " + Lng.GetValue("MainFile") + " " + Config.Rules.Count);
         }
 
         [Fact]
