@@ -25,7 +25,7 @@ namespace SimpleDriveBackup
         public bool stopSync;
         private bool failed;
         public WorkerArguments wa;
-        public System.ComponentModel.BackgroundWorker worker;
+        public BackgroundWorker worker;
 
         //Konstruktor
         public SyncMethods(string ident, string uuid)
@@ -38,8 +38,8 @@ namespace SimpleDriveBackup
             // Empty size text means no limit (0). Otherwise the number is multiplied by the unit
             // factor, e.g. "5" with "MB" gives 5 * 1048576 = 5242880 bytes. Non-numeric text
             // throws here.
-            this.FileSizeMin = rule.FileSizeMin.Length > 0 ? Convert.ToInt64(Convert.ToInt64(this.rule.FileSizeMin) * Program.UnitConvert[this.rule.FileSizeMinUnit]) : 0;
-            this.FileSizeMax = rule.FileSizeMax.Length > 0 ? Convert.ToInt64(Convert.ToInt64(this.rule.FileSizeMax) * Program.UnitConvert[this.rule.FileSizeMaxUnit]) : 0;
+            this.FileSizeMin = rule.FileSizeMin.Length > 0 ? Convert.ToInt64(this.rule.FileSizeMin) * Program.UnitConvert[this.rule.FileSizeMinUnit] : 0;
+            this.FileSizeMax = rule.FileSizeMax.Length > 0 ? Convert.ToInt64(this.rule.FileSizeMax) * Program.UnitConvert[this.rule.FileSizeMaxUnit] : 0;
         }
 
         //Größe der Datei darf nicht unterhalb angegebenen Mindestgröße liegen
@@ -137,9 +137,8 @@ namespace SimpleDriveBackup
             // Fills copyFiles, copyDirectories and fileSize, which are appended to, and lists each
             // hit in Ergebnis.txt. The target folder must exist, or the FileStream throws before
             // the try.
-            string targetPath = this.rule.Target;
             // The file is removed first because FileMode.CreateNew throws if it already exists.
-            if (File.Exists(targetPath + Path.DirectorySeparatorChar + "Ergebnis.txt"))
+            if (File.Exists(this.rule.Target + Path.DirectorySeparatorChar + "Ergebnis.txt"))
             {
                 File.Delete(this.rule.Target + Path.DirectorySeparatorChar + "Ergebnis.txt");
             }
@@ -162,7 +161,7 @@ namespace SimpleDriveBackup
                         stopThread = true;
                         return;
                     }
-                    if (this.UseFileForSync(file) == true)
+                    if (this.UseFileForSync(file))
                     {
                         sw.WriteLine(file.FullName);
                         this.copyFiles.Add(file);
@@ -202,7 +201,7 @@ namespace SimpleDriveBackup
                                 stopThread = true;
                                 return;
                             }
-                            if (this.UseFileForSync(file) == true)
+                            if (this.UseFileForSync(file))
                             {
                                 sw.WriteLine(file.FullName);
                                 this.copyFiles.Add(file);
@@ -300,7 +299,7 @@ namespace SimpleDriveBackup
         private string CalcDuration(WorkerArguments wa)
         {
             // Bytes per second so far, e.g. 50 MB in 10 s is 5 MB/s, so 100 MB left gives 20 s.
-            decimal speed = Convert.ToDecimal(Convert.ToDecimal(this.currentFileSize) / Convert.ToDecimal(DateTime.Now.Subtract(wa.start).TotalSeconds));
+            decimal speed = Convert.ToDecimal(this.currentFileSize) / Convert.ToDecimal(DateTime.Now.Subtract(wa.start).TotalSeconds);
             TimeSpan remaining = new TimeSpan(0, 0, Convert.ToInt32((Convert.ToDecimal(this.fileSize) - Convert.ToDecimal(this.currentFileSize)) / speed));
             return remaining.ToString();
         }
@@ -366,10 +365,10 @@ namespace SimpleDriveBackup
                             {
                                 return false;
                             }
-                            bytesRead = fs_source.Read(buffer, 0, 102400);
+                            bytesRead = fs_source.Read(buffer, 0, buffer.Length);
                             fs_target.Write(buffer, 0, bytesRead);
                             // This counter is read by the Run thread for progress and time left.
-                            currentFileSize += Convert.ToInt64(bytesRead);
+                            currentFileSize += bytesRead;
                         }
                     }
                     return true;
