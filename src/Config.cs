@@ -43,8 +43,7 @@ namespace SimpleDriveBackup
 			try
 			{
 				Config.ConfigSettings Settings = new Config.ConfigSettings();
-				Config.ConfigSettings S = Settings;
-				StandardBackupDirectory = S.StandardBackupDirectory = Environment.GetEnvironmentVariable("USERPROFILE") + Path.DirectorySeparatorChar + "SimpleDriveBackup";
+				StandardBackupDirectory = Settings.StandardBackupDirectory = Environment.GetEnvironmentVariable("USERPROFILE") + Path.DirectorySeparatorChar + "SimpleDriveBackup";
 				Language = Settings.Language = "lng_German";
 				Rules = Settings.Rules = new List<Rule>();
 				

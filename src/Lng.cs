@@ -354,11 +354,11 @@ namespace SimpleDriveBackup
                 newLng.UpdateExtendedInformationNotNew = German["UpdateExtendedInformationNotNew"];
                 newLng.UpdateExtendedInformationError = German["UpdateExtendedInformationError"];
 
-                XmlSerializer s = new XmlSerializer(typeof(LngStruct));
+                XmlSerializer ser = new XmlSerializer(typeof(LngStruct));
                 // File.CreateText replaces any existing file with this name.
-                StreamWriter y = File.CreateText(Root.LanguageDirectory.FullName + Path.DirectorySeparatorChar + "lng_German.xml");
-                s.Serialize(y, newLng);
-                y.Close();
+                StreamWriter sw = File.CreateText(Root.LanguageDirectory.FullName + Path.DirectorySeparatorChar + "lng_German.xml");
+                ser.Serialize(sw, newLng);
+                sw.Close();
             }
             catch(Exception ex)
             {
@@ -443,10 +443,10 @@ namespace SimpleDriveBackup
                 newLng.UpdateExtendedInformationNotNew = English["UpdateExtendedInformationNotNew"];
                 newLng.UpdateExtendedInformationError = English["UpdateExtendedInformationError"];
 
-                XmlSerializer s = new XmlSerializer(typeof(LngStruct));
-                StreamWriter y = File.CreateText(Root.LanguageDirectory.FullName + Path.DirectorySeparatorChar + "lng_English.xml");
-                s.Serialize(y, newLng);
-                y.Close();
+                XmlSerializer ser = new XmlSerializer(typeof(LngStruct));
+                StreamWriter sw = File.CreateText(Root.LanguageDirectory.FullName + Path.DirectorySeparatorChar + "lng_English.xml");
+                ser.Serialize(sw, newLng);
+                sw.Close();
             }
             catch(Exception ex)
             {
@@ -529,11 +529,11 @@ namespace SimpleDriveBackup
                 newLng.UpdateExtendedInformationNotNew = Current["UpdateExtendedInformationNotNew"];
                 newLng.UpdateExtendedInformationError = Current["UpdateExtendedInformationError"];
 
-                XmlSerializer s = new XmlSerializer(typeof(LngStruct));
+                XmlSerializer ser = new XmlSerializer(typeof(LngStruct));
                 // This is the same path ReadLng just read, so the completed file takes its place.
-                StreamWriter y = File.CreateText(Root.LanguageDirectory.FullName + Path.DirectorySeparatorChar + Config.Language + ".xml");
-                s.Serialize(y, newLng);
-                y.Close();
+                StreamWriter sw = File.CreateText(Root.LanguageDirectory.FullName + Path.DirectorySeparatorChar + Config.Language + ".xml");
+                ser.Serialize(sw, newLng);
+                sw.Close();
             }
             catch(Exception)  {}
         }
