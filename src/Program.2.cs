@@ -125,7 +125,7 @@ namespace SimpleDriveBackup
 			this.folderBrowserDialog1.SelectedPath = this.targetDirectory.Text;
 			DialogResult dialogResult = this.folderBrowserDialog1.ShowDialog();
 
-			if (dialogResult.ToString() == "OK" && Directory.Exists(this.folderBrowserDialog1.SelectedPath))
+			if (dialogResult == DialogResult.OK && Directory.Exists(this.folderBrowserDialog1.SelectedPath))
 			{
 				this.targetDirectory.Text = this.folderBrowserDialog1.SelectedPath;
 			}
@@ -187,7 +187,6 @@ namespace SimpleDriveBackup
             this.groupBox2 = new System.Windows.Forms.GroupBox();
             this.save = new System.Windows.Forms.Button();
             this.folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
-            this.label7 = new System.Windows.Forms.Label();
             this.groupBox1.SuspendLayout();
             this.groupBox2.SuspendLayout();
             this.SuspendLayout();

@@ -82,7 +82,7 @@ namespace SimpleDriveBackup
                 {
                     DriveInfo drive = new DriveInfo(logical_drive);
                     // Drives that are not ready, network drives and optical drives are skipped.
-                    if (!drive.IsReady || drive.DriveType.ToString() == "Network" || drive.DriveType.ToString() == "CDRom")
+                    if (!drive.IsReady || drive.DriveType == DriveType.Network || drive.DriveType == DriveType.CDRom)
                     {
                         continue;
                     }
@@ -156,10 +156,9 @@ namespace SimpleDriveBackup
         //Abfrage URL-Content
         public static string GetUrlResponse(string url)
         {
-            string response = null;
             WebRequest request = WebRequest.Create(url);
-            using (WebResponse responseStream = request.GetResponse())
-            using (StreamReader reader = new StreamReader(responseStream.GetResponseStream(), Encoding.ASCII))
+            using (WebResponse response = request.GetResponse())
+            using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.ASCII))
             {
                 StringBuilder builder = new StringBuilder();
                 // Each line is appended with CRLF, so the result always ends in a line break when
@@ -169,9 +168,8 @@ namespace SimpleDriveBackup
                     builder.Append(reader.ReadLine());
                     builder.Append("\r\n");
                 }
-                response = builder.ToString();
+                return builder.ToString();
             }
-            return response.ToString();
         }
 
         //Regelsatz festlegen
@@ -198,9 +196,9 @@ namespace SimpleDriveBackup
                 rule.UUID = uuid;
                 rule.LastSync = DateTime.Now;
                 // The per-drive folder is created now so GetDiff can write Ergebnis.txt into it.
-                if (!Directory.Exists(rule.Target = Config.StandardBackupDirectory + Path.DirectorySeparatorChar + uuid))
+                if (!Directory.Exists(rule.Target))
                 {
-                    Directory.CreateDirectory(rule.Target = Config.StandardBackupDirectory + Path.DirectorySeparatorChar + uuid);
+                    Directory.CreateDirectory(rule.Target);
                 }
 
                 Config.AddRule(rule);
