@@ -17,7 +17,7 @@ using Microsoft.Win32;
 
 namespace SimpleDriveBackup
 {
-    public class Mainmenu : global::System.Windows.Forms.Form
+    public class Mainmenu : Form
     {
         public delegate void AddDriveGroupBox(string ident, string uuid);
 
@@ -157,7 +157,7 @@ namespace SimpleDriveBackup
         }
 
         /// <summary>
-        /// GosShutdown has to be set before Application.Exit. While it is false, Form1_FormClosing
+        /// IsShuttingDown has to be set before Application.Exit. While it is false, Form1_FormClosing
         /// cancels every close and only hides the window. beendenToolStripMenuItem_Click repeats
         /// these steps, so keep both in step.
         /// </summary>
@@ -167,7 +167,7 @@ namespace SimpleDriveBackup
             Root._mutex.ReleaseMutex();
 
             // Sage beendet das Programm zu einem zeitkritischen Startpunkt
-            Root.GosShutdown = true;
+            Root.IsShuttingDown = true;
 
             // Entferne das Systemtraymenü
             notifyIcon1.Dispose();
@@ -183,7 +183,7 @@ namespace SimpleDriveBackup
         /// </summary>
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (!Root.GosShutdown)
+            if (!Root.IsShuttingDown)
             {
                 Visible = false;
                 e.Cancel = true;
@@ -201,7 +201,7 @@ namespace SimpleDriveBackup
             Root._mutex.ReleaseMutex();
 
             // Sage beendet das Programm zu einem zeitkritischen Startpunkt
-            Root.GosShutdown = true;
+            Root.IsShuttingDown = true;
 
             // Entferne das Systemtraymenü
             notifyIcon1.Dispose();
@@ -726,11 +726,9 @@ namespace SimpleDriveBackup
         {
             Rule rule = Config.GetRule(GetUUID(sender));
 
-            string targetPath = rule.Target;
-
             MyProcess.StartProcess(
                 System.Environment.GetEnvironmentVariable("windir") + System.IO.Path.DirectorySeparatorChar +
-                "explorer.exe", targetPath, false);
+                "explorer.exe", rule.Target, false);
         }
 
         // Öffne die Quelle des Backups
@@ -746,7 +744,7 @@ namespace SimpleDriveBackup
         // Starte die Anwendung wenn alles geladen ist
         private void Form1Load(object sender, EventArgs e)
         {
-            // Starte den Stumpfer nach allen aktuellen Laufwerken
+            // Starte die Suche nach allen aktuellen Laufwerken
             showAllDrivesBackgroundWorker.RunWorkerAsync();
 
             // Starte den Hintergrundprozess für das Scannen nach Laufwerken

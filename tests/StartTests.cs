@@ -104,7 +104,7 @@ namespace SimpleDriveBackup.Tests
 
             Host.OnUi(() => tray.Items[0].PerformClick());
             Assert.True(Host.OnUi(() => Program.MainForm.Visible));
-            Assert.False(Root.GosShutdown);
+            Assert.False(Root.IsShuttingDown);
         }
     }
 }

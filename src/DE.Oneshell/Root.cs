@@ -18,7 +18,7 @@ namespace DE.Oneshell
         /// </summary>
         public static Mutex _mutex;
 
-        public static bool GosShutdown = false;
+        public static bool IsShuttingDown = false;
         public static bool IsInfofeldActive = false;
         public static bool IsUpdatefeldActive = false;
 
